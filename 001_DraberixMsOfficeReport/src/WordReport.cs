@@ -263,6 +263,19 @@ namespace Draberix.MsOfficeReport
         }
 
         /// <summary>
+        /// Adds a table of NumRows by NumColumns at the end of the document, and to TableList.
+        /// </summary>
+        public _TablesDocument AddTable(int NumRows, int NumColumns)
+        {
+            Word.Range wrdRng = oDoc.Bookmarks.get_Item(ref oEndOfDoc).Range;
+            _TablesDocument tb = new _TablesDocument();
+
+            tb.TableWord = oDoc.Tables.Add(wrdRng, NumRows, NumColumns, ref oMissing, ref oMissing);
+            TableList.Add(tb);
+            return tb;
+        }
+
+        /// <summary>
         /// Wraps one Word table, and TableWord must be set before any method is called. Row and
         /// column indices are 1-based, as in Word.
         /// </summary>

@@ -279,6 +279,7 @@ namespace MobiFunctions
 
     }
 
+    [Serializable]
     public class KeyVerification
     {
         public KeyVerification() { }
