@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Threading;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Windows.Forms;
 using Draberix.Database;
 
@@ -37,26 +40,62 @@ namespace MVSellerDesk.Tests
             return db;
         }
 
-        /// <summary>
-        /// Fecha cada caixa de mensagem que se abrir enquanto a ação roda e devolve os textos delas.
-        /// </summary>
-        public static string Mensagens(Action acao)
+        public static int PortaLivre()
         {
-            string textos = "";
-            System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = 200 };
-            t.Tick += (s, e) =>
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int porta = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return porta;
+        }
+
+        public static List<string> Avisos = new List<string>();
+
+        /// <summary>
+        /// Roda a ação com um timer que a cada tick fecha a caixa de mensagem aberta (guardando o texto em Avisos)
+        /// ou dá o próximo passo no form aberto por cima; um form que sobra depois dos passos é fechado.
+        /// </summary>
+        public static T Guiar<T>(Func<T> mostrar, params Action<Form>[] passos)
+        {
+            int i = 0, espera = 0;
+            bool emPasso = false;
+            Avisos.Clear();
+            using (var t = new System.Windows.Forms.Timer { Interval = 150 })
             {
-                foreach (Form f in Application.OpenForms)
+                t.Tick += delegate
+                {
+                    Form f = null;
+                    foreach (Form o in Application.OpenForms) if (!o.InvokeRequired) f = o;
+                    if (f == null) return;
                     if (f.GetType().Name.Contains("MessageBox"))
                     {
-                        foreach (Control c in f.Controls) textos += c.Text + "|";
+                        Avisos.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
                         f.Close();
-                        break;
                     }
-            };
-            t.Start();
-            try { acao(); } finally { t.Stop(); t.Dispose(); }
-            return textos;
+                    else if (!emPasso && i < passos.Length)
+                    {
+                        var p = passos[i++];
+                        emPasso = true;
+                        f.BeginInvoke((Action)(() => { p(f); emPasso = false; }));
+                    }
+                    else if (!emPasso && ++espera > 20) f.Close();
+                };
+                t.Start();
+                return mostrar();
+            }
+        }
+
+        public static void Clicar(Form f, string botao)
+        {
+            ((Button)Achar(f, botao)).PerformClick();
+        }
+
+        /// <summary>
+        /// Um controle do form, pelo nome, em qualquer nível.
+        /// </summary>
+        public static Control Achar(Form f, string nome)
+        {
+            return f.Controls.Find(nome, true)[0];
         }
     }
 }

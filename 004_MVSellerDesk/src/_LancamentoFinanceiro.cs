@@ -79,6 +79,7 @@ namespace MVSellerDesk
                 }
             }
 
+            blk.Itens = Parcelas;
             blk.gravarLancamento(idref, out msgRetLanc);
         }
 
@@ -181,7 +182,7 @@ namespace MVSellerDesk
                             "PED VDA PDA/CEL n." + intIDRef.ToString() + " - " + NomeCli(p.CodCli), //strFObs
                             c + 1,// intNrSeqParc
                             PesquisaNumeroTitulo(c + 1, intIDRef), //strNrDocumento
-                            ConfiguraVencimento(PesquisaVencimento(c, Condicao, aDtEmissao)), //DateTime dtFVencimento
+                            ConfiguraVencimento(PesquisaVencimento(c + 1, Condicao, aDtEmissao)), //DateTime dtFVencimento
                             IsCheque(p.Formas[i].CodForma), //bolFCheque
                             "", //strFNomeBanco
                             "", //strFContaAgencia

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 
 namespace Draberix.Functions
@@ -18,7 +17,7 @@ namespace Draberix.Functions
             if (!Directory.Exists("/proc"))
                 return Process.GetProcessesByName(atual.ProcessName).Length > 1;
 
-            string programa = Path.GetFileName(Assembly.GetEntryAssembly().Location);
+            string programa = Path.GetFileName(Environment.GetCommandLineArgs()[0]);
             foreach (string dir in Directory.GetDirectories("/proc"))
             {
                 int pid;
