@@ -52,7 +52,8 @@ namespace MVSellerDesk.Tests
         public static List<string> Avisos = new List<string>();
 
         /// <summary>
-        /// Roda a ação com um timer que a cada tick fecha a caixa de mensagem aberta (guardando o texto em Avisos)
+        /// Roda a ação com um timer que a cada tick fecha a caixa de mensagem aberta (guardando o texto em Avisos;
+        /// a uma pergunta responde Sim)
         /// ou dá o próximo passo no form aberto por cima; um form que sobra depois dos passos é fechado.
         /// </summary>
         public static T Guiar<T>(Func<T> mostrar, params Action<Form>[] passos)
@@ -70,7 +71,9 @@ namespace MVSellerDesk.Tests
                     if (f.GetType().Name.Contains("MessageBox"))
                     {
                         Avisos.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
-                        f.Close();
+                        Button sim = null;
+                        foreach (Control c in f.Controls) if (c is Button && c.Text == "Yes" && c.Visible) sim = (Button)c;
+                        if (sim != null) sim.PerformClick(); else f.Close();
                     }
                     else if (!emPasso && i < passos.Length)
                     {
