@@ -67,7 +67,7 @@ namespace MVSellerDesk.Tests
             DatabaseConnection db = new DatabaseConnection(a[0], a[1], a[2], a[3], a[4]);
             Assert.NotEqual(enmDatabaseStatus.Connected, db.Status);
             Assert.Equal("", db.SQL("SELECT 1").ToString());
-            Assert.Equal(0, db.AsDataset("SELECT 1").Tables.Count);
+            Assert.Empty(db.AsDataset("SELECT 1").Tables);
         }
 
         [Fact]

@@ -377,7 +377,7 @@ namespace MVSellerDesk
             preencheCadTabPreco(exibiProgress);
 
             // Writes pacotedados.xml, the file that EnviaAtualizacao then reads and uploads.
-            bool oPacote = Srl.Serialize("pacotedados.xml", typeof(MobiFunctions.PacoteDados), Dat.PacoteDados, SerializeFormats.Xml);
+            bool oPacote = Srl.Serialize(Application.StartupPath + "\\pacotedados.xml", typeof(MobiFunctions.PacoteDados), Dat.PacoteDados, SerializeFormats.Xml);
             return oPacote;
         }
 
@@ -767,7 +767,7 @@ namespace MVSellerDesk
                         }
                         if (PreenchePacoteDados(exibiProgress))
                         {
-                            if (File.Exists("pacotedados.xml"))
+                            if (File.Exists(Application.StartupPath + "\\pacotedados.xml"))
                             {
                                 if (exibiProgress) Progress.UpdateProgress("Enviando Pacote...", 100, 100, "Aguarde...", 100, 100);
                                 byte[] bytes = File.ReadAllBytes(Application.StartupPath + "\\" + "pacotedados.xml");
