@@ -122,7 +122,7 @@ namespace MVSellerDesk.Tests
                         Assert.True(segunda.WaitForExit(10000));
                     Assert.False(primeira.HasExited);
                 }
-                finally { primeira.Kill(); }
+                finally { if (!primeira.HasExited) primeira.Kill(); }
             }
         }
     }
