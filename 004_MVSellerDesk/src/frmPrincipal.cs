@@ -424,6 +424,7 @@ namespace MVSellerDesk
             {
                 if (components != null)
                 {
+                    ntfMvsTaskBar.Visible = false;
                     components.Dispose();
                 }
             }
