@@ -28,6 +28,7 @@ namespace MVSellerDesk.Tests
             var t = rep.AddTable(2, 2);
             t.setText("A", 1, 1); t.setText("B", 1, 2); t.setText("C", 2, 1);
             rep.InsertNumPages(ReportFunctions.Alin.Right);
+            Assert.Equal(Word.WdParagraphAlignment.wdAlignParagraphRight, F<Word._Document>(rep, "oDoc").Header.ParagraphFormat.Alignment);
             var outFile = Path.GetTempFileName();
             rep.SaveAs(outFile);
             Assert.Equal(new[] { "1 / 1", "Ana NOMES SOBRENOME Ana", "A\tB", "C\t" }, File.ReadAllLines(outFile));
@@ -53,6 +54,7 @@ namespace MVSellerDesk.Tests
             var t = rep.AddTable(2, 2);
             t.setText("A", 1, 1); t.setText("B", 1, 2);
             t.setText("X", 3, 1);
+            t.setText("C", "Arial", 9, ReportFunctions.Alin.Center, true, false, false, 0, 0, 2, 2);
             t.setBackGround(ReportFunctions.Color.Gray, 1, 1);
             t.setMerge(1, 1, 1, 2);
             t.setColumnWildth(90, 1);
@@ -62,6 +64,7 @@ namespace MVSellerDesk.Tests
             Assert.Equal("A B", w.Cell(1, 1).Range.Text);
             Assert.Equal("", w.Cell(2, 1).Range.Text);
             Assert.Equal(90f, w.Cell(2, 1).Width);
+            Assert.Equal("Arial", w.Cell(2, 2).Range.Font.Name);
         }
 
         [Fact]

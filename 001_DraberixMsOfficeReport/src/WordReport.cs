@@ -53,8 +53,8 @@ namespace Draberix.MsOfficeReport
 
         /// <summary>
         /// Searches the whole document range for whole words only (third Execute argument true),
-        /// running backward (Forward false), with TextReplace as the replacement text. Tag is
-        /// matched as literal text, not as a wildcard pattern.
+        /// running backward (Forward false), and replaces one match with TextReplace per round.
+        /// Tag is matched as literal text, not as a wildcard pattern.
         /// </summary>
         public void FindReplace(string Tag, string TextReplace)
         {
@@ -63,12 +63,13 @@ namespace Draberix.MsOfficeReport
             object oTextReplace = TextReplace;
             object oTrue = true;
             object oFalse = false;
+            object oReplaceOne = Word.WdReplace.wdReplaceOne;
 
             Word.Range r;
 
             r = oDoc.Range(ref oMissing, ref oMissing);
 
-            dummy = r.Find.Execute(ref oTag, ref oMissing, ref oTrue, ref oMissing, ref oMissing, ref oMissing, ref oFalse, ref oMissing, ref oMissing, ref oTextReplace, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
+            dummy = r.Find.Execute(ref oTag, ref oMissing, ref oTrue, ref oMissing, ref oMissing, ref oMissing, ref oFalse, ref oMissing, ref oMissing, ref oTextReplace, ref oReplaceOne, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
 
             // Calls itself again for as long as Execute reports a match, so it returns only once
             // the tag is no longer found. Each round adds one stack frame.
@@ -89,6 +90,7 @@ namespace Draberix.MsOfficeReport
             object oTextReplace = TextReplace;
             object oTrue = true;
             object oFalse = false;
+            object oReplaceOne = Word.WdReplace.wdReplaceOne;
 
             Word.Range r;
 
@@ -112,7 +114,7 @@ namespace Draberix.MsOfficeReport
                 r.Find.Replacement.Font.Superscript = 1;
             }
 
-            dummy = r.Find.Execute(ref oTag, ref oMissing, ref oTrue, ref oMissing, ref oMissing, ref oMissing, ref oFalse, ref oMissing, ref oMissing, ref oTextReplace, ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
+            dummy = r.Find.Execute(ref oTag, ref oMissing, ref oTrue, ref oMissing, ref oMissing, ref oMissing, ref oFalse, ref oMissing, ref oMissing, ref oTextReplace, ref oReplaceOne, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
 
             // Same stopping rule as the plain overload: it repeats while a match is reported.
             if (dummy)
@@ -163,6 +165,7 @@ namespace Draberix.MsOfficeReport
             // From here the Selection sits inside the header of the current page, and the fields
             // are inserted at its insertion point.
             oWord.ActiveWindow.ActivePane.View.SeekView = Word.WdSeekView.wdSeekCurrentPageHeader;
+            oWord.Selection.ParagraphFormat.Alignment = ReportFunctions.getAlignWF(AlignmentText);
 
             // An empty field type lets Word read the field kind from the code text. The header
             // then shows a result such as "3 / 10".
@@ -205,6 +208,7 @@ namespace Draberix.MsOfficeReport
                 oWord.ActiveWindow.View.Type = Word.WdViewType.wdPrintView;
 
             oWord.ActiveWindow.ActivePane.View.SeekView = Word.WdSeekView.wdSeekCurrentPageHeader;
+            oWord.Selection.ParagraphFormat.Alignment = ReportFunctions.getAlignWF(AlignmentText);
 
             oWdFieldPage = Word.WdFieldType.wdFieldEmpty;
             oPageNumbers = "PAGE  \\* Arabic ";
@@ -305,6 +309,7 @@ namespace Draberix.MsOfficeReport
                 TableWord.Cell(Rows, Column).Range.Text = TextValue;
                 // FontSize goes through its string form in the current culture, as the page
                 // margins do.
+                TableWord.Cell(Rows, Column).Range.Font.Name = FontName;
                 TableWord.Cell(Rows, Column).Range.Font.Size = float.Parse(FontSize.ToString());
                 TableWord.Cell(Rows, Column).Range.Font.Bold = Bold ? 1 : 0;
                 TableWord.Cell(Rows, Column).Range.Font.Italic = Italic ? 1 : 0;

@@ -105,6 +105,7 @@ namespace Microsoft.Office.Interop.Word
 
     public class Font
     {
+        public string Name;
         public float Size;
         public int Bold, Italic, Superscript, Subscript;
         public WdUnderline Underline;
@@ -124,8 +125,8 @@ namespace Microsoft.Office.Interop.Word
         // Searches text only, so there is no find formatting to clear.
         public void ClearFormatting() { }
 
-        // Finds FindText as literal text (MatchCase and MatchWholeWord honoured) and replaces that one
-        // occurrence with ReplaceWith, if given. True when an occurrence was found.
+        // Finds FindText as literal text (MatchCase and MatchWholeWord honoured) and, when Replace is
+        // wdReplaceOne, replaces that one occurrence with ReplaceWith. True when an occurrence was found.
         public bool Execute(ref object FindText, ref object MatchCase, ref object MatchWholeWord, ref object MatchWildcards,
             ref object MatchSoundsLike, ref object MatchAllWordForms, ref object Forward, ref object Wrap, ref object Format,
             ref object ReplaceWith, ref object Replace, ref object MatchKanji, ref object MatchDiacritics,
@@ -137,7 +138,7 @@ namespace Microsoft.Office.Interop.Word
             {
                 if (Equals(MatchWholeWord, true) && (i > 0 && char.IsLetterOrDigit(s[i - 1])
                     || i + f.Length < s.Length && char.IsLetterOrDigit(s[i + f.Length]))) continue;
-                if (ReplaceWith is string w)
+                if (ReplaceWith is string w && Equals(Replace, WdReplace.wdReplaceOne))
                 {
                     r.Text = s.Remove(i, f.Length).Insert(i, w);
                     if (Replacement.Font.Superscript == 1) r.Superscript.Add(w);
@@ -303,6 +304,7 @@ namespace Microsoft.Office.Interop.Word
     {
         internal _Application a;
         public Fields Fields = new Fields();
+        public ParagraphFormat ParagraphFormat => Range.ParagraphFormat;
         public Range Range => a.ActiveWindow.View.SeekView == WdSeekView.wdSeekCurrentPageHeader ? a.Documents.Last().Header : a.Documents.Last().Content;
         public void TypeText(string Text) { Range.Text += Text; }
     }
@@ -324,6 +326,7 @@ namespace Microsoft.Office.Interop.Word
     public enum WdLineWidth { wdLineWidth150pt }
     public enum WdAutoFitBehavior { wdAutoFitFixed, wdAutoFitContent, wdAutoFitWindow }
     public enum WdFieldType { wdFieldEmpty }
+    public enum WdReplace { wdReplaceNone, wdReplaceOne }
     public enum WdSpecialPane { wdPaneNone }
     public enum WdViewType { wdPrintView, wdNormalView, wdOutlineView }
     public enum WdSeekView { wdSeekMainDocument, wdSeekCurrentPageHeader }
