@@ -72,12 +72,15 @@ namespace Draberix.Notify
 
                 int mTop = mScreen.Bounds.Height + (_NameForm.Height + 30), mBottom = mScreen.Bounds.Height - (_NameForm.Height + 30);
 
-                // Moves upward by SpeedyToShow pixels per step; with a 200-pixel form on a 1080
-                // screen, speed 10 goes from 1310 down to just above 850.
+                // Moves upward by SpeedyToShow pixels per step, repainted and held a millisecond at
+                // each one; with a 200-pixel form on a 1080 screen, speed 10 goes from 1310 down to
+                // just above 850.
                 for (int i = mTop; i > mBottom; i -= _SpeedyToShow)
                 {
                     mPoint = new System.Drawing.Point(mScreen.Bounds.Width - (_NameForm.Width + 20), i);
                     _NameForm.Location = mPoint;
+                    _NameForm.Refresh();
+                    System.Threading.Thread.Sleep(1);
                 }
 
                 // With a zero wait the form stays open after sliding in and is never closed here.
@@ -89,6 +92,8 @@ namespace Draberix.Notify
                     {
                         mPoint = new System.Drawing.Point(mScreen.Bounds.Width - (_NameForm.Width + 20), i);
                         _NameForm.Location = mPoint;
+                        _NameForm.Refresh();
+                        System.Threading.Thread.Sleep(1);
                     }
 
                     // After Dispose this Notify cannot show the same form again.
