@@ -30,7 +30,7 @@ namespace MVSellerDesk.Tests
               VALUES (1, '789', 'Caneta', 'UN', 10, 4, 2, 3, 4, 7), (2, '790', 'Caderno', 'UN', 25.5, 12, 2, 3, 5, 8);
             INSERT INTO CDALTERNATIVO VALUES (1, '790', 'ALT1');
             INSERT INTO CDOPERACAOFIN VALUES (1, 'Venda');
-            INSERT INTO CDFORMAPGTO (CODFORMA, DESCRICAO, CODOPERACAO) VALUES (1, 'Dinheiro', 1), (2, 'Boleto', 1);
+            INSERT INTO CDFORMAPGTO (CODFORMA, DESCRICAO, CODOPERACAO, IDCENTROCUSTOPEDVDA, IDPLANOCONTASPEDVDA) VALUES (1, 'Dinheiro', 1, 0, 0), (2, 'Boleto', 1, 7, 8);
             INSERT INTO CDCONDPGTO (CODCOND, DESCRICAO, QTDPARC, PERACRESC, VENC1, VENC2, VENC3) VALUES (1, 'A vista', 1, 0, 0, 0, 0), (2, '3x', 3, 10, 1, 30, 60);
             INSERT INTO USUARIOS VALUES (1, 'admin', md5('admin'), 1, 'S'), (2, 'joao', md5('joao'), 1, 'N');
             INSERT INTO CDCLIENTES (CODCLI, RAZAOSOCIAL, INATIVO, USAPDA) VALUES (11, 'Inativo', 'S', 'S'), (12, 'Fora do coletor', 'N', 'N');
@@ -147,6 +147,9 @@ namespace MVSellerDesk.Tests
                 "SELECT STRING_AGG(CONCAT_WS(' ', CODFORMA, NRSEQPARC, NRDOCUMENTO, DTVENCIMENTO), '|' ORDER BY CODFORMA, NRSEQPARC) FROM LANC_FINANCEIRO_ITEM"));
             Assert.Equal("True", Texto("SELECT SUM(VLRPARCELA) = 50 AND SUM(VLRACRESC) = 0 FROM LANC_FINANCEIRO_ITEM WHERE CODFORMA = 2"));
             Assert.Equal("true false true", Texto("SELECT STRING_AGG((VLRPARCELA = (SELECT MIN(VLRPARCELA) FROM LANC_FINANCEIRO_ITEM WHERE NRSEQPARC = 3))::text, ' ' ORDER BY NRSEQPARC) FROM LANC_FINANCEIRO_ITEM WHERE CODFORMA = 2"));
+            // Um rateio por parcela, com o centro de custo e o plano de contas da forma.
+            Assert.Equal("1 1 1 0 0|1 1 2 7 8|1 2 3 7 8|1 3 4 7 8 true", Texto(
+                "SELECT STRING_AGG(CONCAT_WS(' ', IDREF, NRPARCELA, NRRATEIO, IDCUSTO, IDPLANOCONTAS), '|' ORDER BY NRRATEIO) || ' ' || (SUM(VLRRATEIO) = 80) FROM LANC_RATEIOS"));
             frm.Dispose();
         }
 
@@ -172,6 +175,16 @@ namespace MVSellerDesk.Tests
             Assert.True(File.Exists(Local(@"Errors/020126101501.xml")));
             Assert.True(File.Exists(Local(@"Corrupted/020126101502.xml")));
             Assert.Empty(Directory.GetFiles(Local("Pedidos")));
+
+            // O serviço cai entre a listagem e o download: nada é gravado e o pedido fica no servidor.
+            File.Delete(Servidor("020126101503.xml"));
+            Gravar(Servidor("020126101504.xml"), NovoPedido(131));
+            Thread cair = new Thread(() => { Thread.Sleep(500); ws.Parar(); });
+            cair.Start();
+            Banco.Guiar<object>(() => { Gbl.RecebePedidos(); return null; });
+            cair.Join();
+            Assert.Empty(Directory.GetFiles(Local("Pedidos")));
+            Assert.True(File.Exists(Servidor("020126101504.xml")));
         }
 
         [Fact]
@@ -196,6 +209,11 @@ namespace MVSellerDesk.Tests
             Assert.True(Gbl.GravaPedido(NovoPedido(131), new DateTime(2026, 1, 2)));
             Assert.Equal("2 2026-01-02 2026-01-30 2026-03-03", Texto(
                 "SELECT CONCAT_WS(' ', MAX(IDREF), STRING_AGG(DTVENCIMENTO::text, ' ' ORDER BY NRSEQPARC)) FROM LANC_FINANCEIRO L JOIN LANC_FINANCEIRO_ITEM I ON I.IDLANC = L.IDLANC WHERE CODFORMA = 2"));
+
+            // O lançamento que o banco recusa é avisado.
+            db.Execute("ALTER TABLE LANC_FINANCEIRO_ITEM ADD CHECK (VLRPARCELA < 0) NOT VALID");
+            Assert.True(Banco.Guiar(() => Gbl.GravaPedido(NovoPedido(131), new DateTime(2026, 1, 2))));
+            Assert.StartsWith("Falha no lançamento financeiro: ", Banco.Avisos.Single());
         }
 
         [Fact]
@@ -230,6 +248,9 @@ namespace MVSellerDesk.Tests
 
             // Versão diferente, e depois o serviço fora do ar: nada é enviado.
             File.Delete(Path.Combine(raiz, "SERVERFILES", "ATUALIZA", "PacoteDados.xml"));
+            db.Execute("ALTER TABLE CDTABPRECOS RENAME TO CDTABPRECOS_X");
+            Clicar(menu);
+            Assert.Equal(new[] { "Não foi possivel criar pacotes de dados. Favor verificar conexão com banco de dados." }, Banco.Avisos);
             File.WriteAllText(Local("WebService.vrs"), "9.9.9");
             Clicar(menu);
             Assert.Equal(new[] { "Versão do Web Service não corresponde. Favor verificar!" }, Banco.Avisos);
@@ -243,6 +264,12 @@ namespace MVSellerDesk.Tests
         [Fact]
         public void CicloDoTimer()
         {
+            // Conta só o que mudou depois da data dada.
+            foreach (string t in new[] { "CDCLIENTES", "CDPRODUTOS", "CDVENDEDORES", "CDFORMAPGTO", "CDCONDPGTO" })
+                db.Execute("UPDATE " + t + " SET DTALTER = CURRENT_DATE - 1");
+            Assert.True(Gbl.HouveAlteracoes(DateTime.Now.AddDays(-2)));
+            Assert.False(Gbl.HouveAlteracoes(DateTime.Now.AddHours(-1)));
+
             Gravar(Servidor("020126101500.xml"), NovoPedido(131));
             Gravar(Local(@"Errors/020126000001.xml"), NovoPedido(131));
             db.Execute("UPDATE CDCLIENTES SET DTALTER = CURRENT_DATE, HRALTER = LOCALTIME WHERE CODCLI = 10");
@@ -271,6 +298,12 @@ namespace MVSellerDesk.Tests
             Directory.Delete(Local("Pedidos"), true);
             Disparar(frm);
             Assert.Contains("Erro no timer principal", File.ReadAllText(Draberix.Log_Events.LogEvents.Arquivo));
+            Assert.True(frm.tmrPrincipal.Enabled);
+
+            // Sem conexão, o timer segue para o próximo ciclo.
+            ws.Parar();
+            Disparar(frm);
+            Assert.True(frm.tmrPrincipal.Enabled);
             frm.Dispose();
         }
 

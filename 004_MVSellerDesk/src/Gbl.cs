@@ -167,11 +167,11 @@ namespace MVSellerDesk
                             try
                             {
                                 bytesArquivo = WebService.ReceiveFile(PathWs.PathPedidos, arquivo);
-                            }catch{}
+                            }catch{ bytesArquivo = null; }
 
-                            // A null or short response writes nothing and leaves the order on the
-                            // server, so the next round downloads it again. The expected length is
-                            // the number after the slash in the listing.
+                            // A failed download, or a null or short response, writes nothing and
+                            // leaves the order on the server, so the next round downloads it again.
+                            // The expected length is the number after the slash in the listing.
                             if (bytesArquivo != null && bytesArquivo.Length == lenBytesArquivo)
                             {
                                 File.WriteAllBytes(
@@ -228,7 +228,8 @@ namespace MVSellerDesk
                                             Directory.CreateDirectory(Application.StartupPath + "\\Errors\\");
                                         }
 
-                                        File.WriteAllBytes(Application.StartupPath + "\\Pedidos\\" + arquivo, bytesArquivo);
+                                        File.WriteAllBytes(Application.StartupPath + "\\Errors\\" + arquivo, bytesArquivo);
+                                        File.Delete(Application.StartupPath + "\\Pedidos\\" + arquivo);
                                     }
 
                                 }//if (File.Exists(Application.StartupPath + "\\Pedidos\\" + arquivo))
@@ -254,13 +255,13 @@ namespace MVSellerDesk
         }//metodo
 
         /// <summary>
-        /// Accepts only a plain file name. It rejects null, any invalid file-name character (on
-        /// Windows this includes both slashes), "." and "..", and any value that Path.GetFileName
-        /// would shorten.
+        /// Accepts only a plain file name. It rejects null or empty, any invalid file-name character
+        /// (on Windows this includes both slashes), "." and "..", and any value that
+        /// Path.GetFileName would shorten.
         /// </summary>
         private static bool NomeArquivoValido(string nome)
         {
-            if (nome == null || nome.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0) return false;
+            if (string.IsNullOrEmpty(nome) || nome.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0) return false;
             if (nome == "." || nome == "..") return false;
             return nome == Path.GetFileName(nome);
         }
@@ -276,9 +277,8 @@ namespace MVSellerDesk
         {
             try
             {
-                // The cut-off is the database server's clock less five seconds, so only rows
-                // stamped in the last five seconds count. The local clock plays no part.
-                DateTime DataAtual = Dados.db.DateTimeServer().AddSeconds(-5);
+                // The cut-off is Apartir, so only rows stamped after it count.
+                DateTime DataAtual = Apartir;
                 // Joins the dtalter and hralter columns so that one comparison covers both date
                 // and time.
                 string dtAlterConcatenado = Dados.db.getDateTimeConcatenado("dtalter", "hralter");
@@ -360,21 +360,21 @@ namespace MVSellerDesk
 
         /// <summary>
         /// Starts from a new package each time, so nothing from the previous upload is carried
-        /// over. The fill order follows the progress bases 0, 25, 50 and 75. The fillers' own
-        /// results are not checked, so only the serialization decides the return value.
+        /// over. The fill order follows the progress bases 0, 25, 50 and 75. A filler that fails
+        /// ends it with false before anything is serialized.
         /// </summary>
         public static bool PreenchePacoteDados(bool exibiProgress)
         {
             Dat.PacoteDados = null;
             Dat.PacoteDados = new MobiFunctions.PacoteDados();
 
-            preencheDadosConfig();
-            preencheCadClientes(exibiProgress);
-            preencheCadProdutos(exibiProgress);
-            preencheCadVendedores(exibiProgress);
-            preencheCliVendedores(exibiProgress);
-            preencheCadFormaPagamento(exibiProgress);
-            preencheCadTabPreco(exibiProgress);
+            if (!preencheDadosConfig()) return false;
+            if (!preencheCadClientes(exibiProgress)) return false;
+            if (!preencheCadProdutos(exibiProgress)) return false;
+            if (!preencheCadVendedores(exibiProgress)) return false;
+            if (!preencheCliVendedores(exibiProgress)) return false;
+            if (!preencheCadFormaPagamento(exibiProgress)) return false;
+            if (!preencheCadTabPreco(exibiProgress)) return false;
 
             // Writes pacotedados.xml, the file that EnviaAtualizacao then reads and uploads.
             bool oPacote = Srl.Serialize(Application.StartupPath + "\\pacotedados.xml", typeof(MobiFunctions.PacoteDados), Dat.PacoteDados, SerializeFormats.Xml);
@@ -773,9 +773,9 @@ namespace MVSellerDesk
                                 byte[] bytes = File.ReadAllBytes(Application.StartupPath + "\\" + "pacotedados.xml");
                                 if (WebService.SendFile(PathWs.PathAtualizacao, PathWs.NomePacoteAtualizacao, bytes, bytes.Length))
                                 {
+                                    if (exibiProgress) Progress.CloseProgress();
                                     if (notifica)
                                     {
-                                        if (exibiProgress) Progress.CloseProgress();
                                         Msg.Information("Atualizações enviadas com sucesso");
                                     }
                                 }
@@ -803,6 +803,7 @@ namespace MVSellerDesk
             {
                 // Any exception, including one raised while building or reading the package, is
                 // reported as a web service failure.
+                if (exibiProgress) Progress.CloseProgress();
                 Msg.Error("Falha de conexão com WebService");
             }
         }

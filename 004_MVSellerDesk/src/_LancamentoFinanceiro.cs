@@ -73,6 +73,12 @@ namespace MVSellerDesk
                         out msgRetForma
                     );
 
+                    if (msgRetForma != "")
+                    {
+                        Draberix.Dialog.Msg.Error("Falha no lançamento financeiro: " + msgRetForma);
+                        return;
+                    }
+
                     // Assumes addForma has just appended exactly one entry, so the last one
                     // belongs to this instalment.
                     Draberix.Solus.Financeiro.ML.Lancamento.FormaPagamento[Draberix.Solus.Financeiro.ML.Lancamento.FormaPagamento.Count - 1].IdRefForma = Parcelas[i].IdRef;
@@ -80,7 +86,8 @@ namespace MVSellerDesk
             }
 
             blk.Itens = Parcelas;
-            blk.gravarLancamento(idref, out msgRetLanc);
+            if (blk.gravarLancamento(idref, out msgRetLanc)) rat.gravarRateios(idref, Rateios, out msgRetLanc);
+            if (msgRetLanc != "") Draberix.Dialog.Msg.Error("Falha no lançamento financeiro: " + msgRetLanc);
         }
 
         public struct DadosOper

@@ -404,13 +404,16 @@ namespace MVSellerDesk
 
                     prgPrincipal.Value = 100;
                     prgPrincipal.Value = 0;
-                    tmrPrincipal.Start();
                 }
             }
             catch (Exception ex)
             {
                 // Errors are only logged here, so the unattended timer never opens a dialog.
                 Gbl.log.Save("Erro no timer principal", ex);
+            }
+            finally
+            {
+                tmrPrincipal.Start();
             }
         }
 

@@ -128,6 +128,12 @@ namespace Draberix.Solus.Financeiro.DAL
             public DateTime DTVENCIMENTO;
         }
 
+        internal class tbLANC_RATEIOS
+        {
+            public int IDREF, NRPARCELA, NRRATEIO, IDCUSTO, IDPLANOCONTAS;
+            public decimal VLRRATEIO;
+        }
+
         private SqlAssistant sql;
 
         public daLANC_FINANCEIRO(SqlAssistant aSql)
@@ -229,6 +235,37 @@ namespace Draberix.Solus.Financeiro.BLL
 
     public class bsLANC_RATEIOS
     {
-        public bsLANC_RATEIOS(DatabaseConnection aDb, SqlAssistant aSql) { }
+        private SqlAssistant sql;
+
+        public bsLANC_RATEIOS(DatabaseConnection aDb, SqlAssistant aSql)
+        {
+            sql = aSql;
+        }
+
+        /// <summary>
+        /// Grava os rateios do lançamento de idRef, uma linha de LANC_RATEIOS cada, numa só transação.
+        /// </summary>
+        public bool gravarRateios(int idRef, List<cls_Rateios> rateios, out string msg)
+        {
+            DatabaseConnection db = sql.Database;
+            db.Execute("BEGIN");
+            try
+            {
+                foreach (cls_Rateios r in rateios)
+                    sql.Insert("LANC_RATEIOS", new daLANC_FINANCEIRO.tbLANC_RATEIOS
+                    {
+                        IDREF = idRef, NRPARCELA = r.NrParcela, NRRATEIO = r.NrRateio, IDCUSTO = r.IDCusto, IDPLANOCONTAS = r.IDPlanoContas, VLRRATEIO = r.VlrRateio
+                    });
+                db.Execute("COMMIT");
+                msg = "";
+                return true;
+            }
+            catch (Exception ex)
+            {
+                db.Execute("ROLLBACK");
+                msg = ex.Message;
+                return false;
+            }
+        }
     }
 }
