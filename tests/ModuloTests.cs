@@ -248,6 +248,7 @@ namespace MVSellerDesk.Tests
 
             // Versão diferente, e depois o serviço fora do ar: nada é enviado.
             File.Delete(Path.Combine(raiz, "SERVERFILES", "ATUALIZA", "PacoteDados.xml"));
+            // Uma consulta que falha: nada é enviado.
             db.Execute("ALTER TABLE CDTABPRECOS RENAME TO CDTABPRECOS_X");
             Clicar(menu);
             Assert.Equal(new[] { "Não foi possivel criar pacotes de dados. Favor verificar conexão com banco de dados." }, Banco.Avisos);

@@ -307,9 +307,9 @@ namespace Draberix.MsOfficeReport
                 if (Column > TableWord.Columns.Count) return;
 
                 TableWord.Cell(Rows, Column).Range.Text = TextValue;
+                TableWord.Cell(Rows, Column).Range.Font.Name = FontName;
                 // FontSize goes through its string form in the current culture, as the page
                 // margins do.
-                TableWord.Cell(Rows, Column).Range.Font.Name = FontName;
                 TableWord.Cell(Rows, Column).Range.Font.Size = float.Parse(FontSize.ToString());
                 TableWord.Cell(Rows, Column).Range.Font.Bold = Bold ? 1 : 0;
                 TableWord.Cell(Rows, Column).Range.Font.Italic = Italic ? 1 : 0;
