@@ -151,7 +151,7 @@ namespace MVSellerDesk
                             if (arquivoLengBytes.Length == 2)
                             {
                                 arquivo = arquivoLengBytes[0];
-                                lenBytesArquivo = arquivos[i].Split('/')[1].ToInt();
+                                lenBytesArquivo = arquivoLengBytes[1].ToInt();
                             }
                             // The name comes from the server, so only a bare file name is
                             // accepted. A name with a folder part, once joined to StartupPath
@@ -162,7 +162,7 @@ namespace MVSellerDesk
                                 continue;
                             }
                             // 0 é o nome do arquivo 1 é o tamanho
-                            byte[] bytesArquivo = new byte[lenBytesArquivo];
+                            byte[] bytesArquivo;
 
                             try
                             {
@@ -277,31 +277,29 @@ namespace MVSellerDesk
         {
             try
             {
-                // The cut-off is Apartir, so only rows stamped after it count.
-                DateTime DataAtual = Apartir;
                 // Joins the dtalter and hralter columns so that one comparison covers both date
                 // and time.
                 string dtAlterConcatenado = Dados.db.getDateTimeConcatenado("dtalter", "hralter");
                 DataSet oDataAlt = Dados.db.AsDataset(
                     " select count(codcli) as qtde " +
                     " from cdclientes " +
-                    " where " + dtAlterConcatenado + " > " + Dados.dbu.QuotedStr(Dados.db.getDbDateValue(Draberix.Database.enmTypeDateField.DtHour, DataAtual)) +
+                    " where " + dtAlterConcatenado + " > " + Dados.dbu.QuotedStr(Dados.db.getDbDateValue(Draberix.Database.enmTypeDateField.DtHour, Apartir)) +
                     " union all" +
                     " select count(codprod) as qtde " +
                     " from cdprodutos " +
-                    " where " + dtAlterConcatenado + "  > " + Dados.dbu.QuotedStr(Dados.db.getDbDateValue(Draberix.Database.enmTypeDateField.DtHour, DataAtual)) +
+                    " where " + dtAlterConcatenado + "  > " + Dados.dbu.QuotedStr(Dados.db.getDbDateValue(Draberix.Database.enmTypeDateField.DtHour, Apartir)) +
                     " union all" +
                     " select count(codvendedor) as qtde " +
                     " from cdvendedores " +
-                    " where " + dtAlterConcatenado + "  > " + Dados.dbu.QuotedStr(Dados.db.getDbDateValue(Draberix.Database.enmTypeDateField.DtHour, DataAtual)) +
+                    " where " + dtAlterConcatenado + "  > " + Dados.dbu.QuotedStr(Dados.db.getDbDateValue(Draberix.Database.enmTypeDateField.DtHour, Apartir)) +
                     " union all" +
                     " select count(codforma) as qtde " +
                     "  from cdformapgto " +
-                    " where " + dtAlterConcatenado + "  > " + Dados.dbu.QuotedStr(Dados.db.getDbDateValue(Draberix.Database.enmTypeDateField.DtHour, DataAtual)) +
+                    " where " + dtAlterConcatenado + "  > " + Dados.dbu.QuotedStr(Dados.db.getDbDateValue(Draberix.Database.enmTypeDateField.DtHour, Apartir)) +
                     " union all" +
                     " select count(codcond) as qtde " +
                     "  from cdcondpgto " +
-                    " where " + dtAlterConcatenado + "  > " + Dados.dbu.QuotedStr(Dados.db.getDbDateValue(Draberix.Database.enmTypeDateField.DtHour, DataAtual))
+                    " where " + dtAlterConcatenado + "  > " + Dados.dbu.QuotedStr(Dados.db.getDbDateValue(Draberix.Database.enmTypeDateField.DtHour, Apartir))
                 );
 
                 // UNION ALL returns one count row per table, five in all. Any count above zero
@@ -348,10 +346,9 @@ namespace MVSellerDesk
                     DateTime dataServidor = Dados.db.DateTimeServer();
                     bool PromocaoAB = ConvertValue.ToString("STATUS", ds) == "AB";
                     // Measured on the server clock. DATADE is inclusive and DATAATE exclusive.
-                    bool DataStatus = PromocaoAB 
+                    return PromocaoAB 
                                    && dataServidor >= ConvertValue.ToDateTime("DATADE", ds)
                                    && dataServidor < ConvertValue.ToDateTime("DATAATE", ds);
-                    return DataStatus;
                 }
                 else return false;
             }
@@ -365,7 +362,6 @@ namespace MVSellerDesk
         /// </summary>
         public static bool PreenchePacoteDados(bool exibiProgress)
         {
-            Dat.PacoteDados = null;
             Dat.PacoteDados = new MobiFunctions.PacoteDados();
 
             if (!preencheDadosConfig()) return false;
@@ -377,8 +373,7 @@ namespace MVSellerDesk
             if (!preencheCadTabPreco(exibiProgress)) return false;
 
             // Writes pacotedados.xml, the file that EnviaAtualizacao then reads and uploads.
-            bool oPacote = Srl.Serialize(Application.StartupPath + "\\pacotedados.xml", typeof(MobiFunctions.PacoteDados), Dat.PacoteDados, SerializeFormats.Xml);
-            return oPacote;
+            return Srl.Serialize(Application.StartupPath + "\\pacotedados.xml", typeof(MobiFunctions.PacoteDados), Dat.PacoteDados, SerializeFormats.Xml);
         }
 
         private static bool preencheDadosConfig()
@@ -763,14 +758,14 @@ namespace MVSellerDesk
                         {
                             Progress = new ProgressReport("Gerando Pacotes", "Aguarde...", 100, "Aguarde...", 100);
                             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmPrincipal));
-                            Progress.setIcon(((System.Drawing.Icon)(resources.GetObject("$this.Icon"))));
+                            Progress.setIcon((System.Drawing.Icon)resources.GetObject("$this.Icon"));
                         }
                         if (PreenchePacoteDados(exibiProgress))
                         {
                             if (File.Exists(Application.StartupPath + "\\pacotedados.xml"))
                             {
                                 if (exibiProgress) Progress.UpdateProgress("Enviando Pacote...", 100, 100, "Aguarde...", 100, 100);
-                                byte[] bytes = File.ReadAllBytes(Application.StartupPath + "\\" + "pacotedados.xml");
+                                byte[] bytes = File.ReadAllBytes(Application.StartupPath + "\\pacotedados.xml");
                                 if (WebService.SendFile(PathWs.PathAtualizacao, PathWs.NomePacoteAtualizacao, bytes, bytes.Length))
                                 {
                                     if (exibiProgress) Progress.CloseProgress();
@@ -869,12 +864,10 @@ namespace MVSellerDesk
                 {
                     for (int i = 0; i < pedidos.Length; i++)
                     {
-                        // This local hides the static Ped, so the shared field is left unchanged
-                        // here.
-                        MobiFunctions.Pedido Ped = (MobiFunctions.Pedido)Srl.Deserialize(
+                        MobiFunctions.Pedido pedido = (MobiFunctions.Pedido)Srl.Deserialize(
                                                                             Application.StartupPath + "\\Errors\\" + Path.GetFileName(pedidos[i]),
                                                                             typeof(MobiFunctions.Pedido));
-                        if (Ped.Key == KV.Key)
+                        if (pedido.Key == KV.Key)
                         {
                             try
                             {
