@@ -26,8 +26,6 @@ namespace MVSellerDesk
             Parcelas = GeraItensLancamento(p, DataEmissao);
             ExecutaRateio();
 
-            List<string> usr = new List<string>();
-
             SqlAssistant sql = new SqlAssistant(Gbl.Dados.db);
             bsLANC_FINANCEIRO blk = new bsLANC_FINANCEIRO(Gbl.Dados.db, sql, enmTipoPesquisaFinanceiro.TodosPorIDRef);
             bsLANC_RATEIOS rat = new bsLANC_RATEIOS(Gbl.Dados.db, sql);
@@ -57,7 +55,7 @@ namespace MVSellerDesk
             {
                 // This is a static flag on Lancamento that is set before the addForma calls and
                 // never reset here.
-                Draberix.Solus.Financeiro.ML.Lancamento.NaoCalcularAcrescCondPagto = true;
+                Lancamento.NaoCalcularAcrescCondPagto = true;
 
                 for (int i = 0; i < Parcelas.Count; i++)
                 {
@@ -81,7 +79,7 @@ namespace MVSellerDesk
 
                     // Assumes addForma has just appended exactly one entry, so the last one
                     // belongs to this instalment.
-                    Draberix.Solus.Financeiro.ML.Lancamento.FormaPagamento[Draberix.Solus.Financeiro.ML.Lancamento.FormaPagamento.Count - 1].IdRefForma = Parcelas[i].IdRef;
+                    Lancamento.FormaPagamento[Lancamento.FormaPagamento.Count - 1].IdRefForma = Parcelas[i].IdRef;
                 }
             }
 
@@ -103,9 +101,7 @@ namespace MVSellerDesk
 
         private static List<stcLancItem> GeraItensLancamento(MobiFunctions.Pedido p, System.DateTime aDtEmissao)
         {
-            List<stcLancItem>
-
-            Parc = new List<stcLancItem>();
+            List<stcLancItem> Parc = new List<stcLancItem>();
             int intIDRef;
             DadosOper Operacao;
 
@@ -160,7 +156,7 @@ namespace MVSellerDesk
                     // net. Its sequence number is c + 1, and its document number comes from
                     // PesquisaNumeroTitulo.
                     clsParamLancamentoFinanceiro ParamPopulate =
-                        ParamPopulate = new clsParamLancamentoFinanceiro
+                        new clsParamLancamentoFinanceiro
                             (
                                 p.Total,
                                 p.CodCli,
@@ -252,7 +248,7 @@ namespace MVSellerDesk
         private static bool IsCheque(int CodForma)
         {
             // True only for the form configured as the cheque form in the general parameters.
-            return (CodForma == Gbl.Dados.par.Geral.CodFormaPgtoCheque ? true : false);
+            return CodForma == Gbl.Dados.par.Geral.CodFormaPgtoCheque;
         }
 
         private static string DescricaoForma(int CodForma)
