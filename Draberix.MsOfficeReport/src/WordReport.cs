@@ -58,7 +58,7 @@ namespace Draberix.MsOfficeReport
         /// </summary>
         public void FindReplace(string Tag, string TextReplace)
         {
-            bool dummy;
+            bool found;
             object oTag = Tag;
             object oTextReplace = TextReplace;
             object oTrue = true;
@@ -69,11 +69,11 @@ namespace Draberix.MsOfficeReport
 
             r = oDoc.Range(ref oMissing, ref oMissing);
 
-            dummy = r.Find.Execute(ref oTag, ref oMissing, ref oTrue, ref oMissing, ref oMissing, ref oMissing, ref oFalse, ref oMissing, ref oMissing, ref oTextReplace, ref oReplaceOne, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
+            found = r.Find.Execute(ref oTag, ref oMissing, ref oTrue, ref oMissing, ref oMissing, ref oMissing, ref oFalse, ref oMissing, ref oMissing, ref oTextReplace, ref oReplaceOne, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
 
             // Calls itself again for as long as Execute reports a match, so it returns only once
             // the tag is no longer found. Each round adds one stack frame.
-            if (dummy)
+            if (found)
             {
                 FindReplace(Tag, TextReplace);
             }
@@ -85,7 +85,7 @@ namespace Draberix.MsOfficeReport
 
         public void FindReplace(string Tag, string TextReplace, ReportFunctions.CaractereChasing chasing)
         {
-            bool dummy;
+            bool found;
             object oTag = Tag;
             object oTextReplace = TextReplace;
             object oTrue = true;
@@ -114,10 +114,10 @@ namespace Draberix.MsOfficeReport
                 r.Find.Replacement.Font.Superscript = 1;
             }
 
-            dummy = r.Find.Execute(ref oTag, ref oMissing, ref oTrue, ref oMissing, ref oMissing, ref oMissing, ref oFalse, ref oMissing, ref oMissing, ref oTextReplace, ref oReplaceOne, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
+            found = r.Find.Execute(ref oTag, ref oMissing, ref oTrue, ref oMissing, ref oMissing, ref oMissing, ref oFalse, ref oMissing, ref oMissing, ref oTextReplace, ref oReplaceOne, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
 
             // Same stopping rule as the plain overload: it repeats while a match is reported.
-            if (dummy)
+            if (found)
             {
                 FindReplace(Tag, TextReplace, chasing);
             }
@@ -141,7 +141,7 @@ namespace Draberix.MsOfficeReport
         /// </summary>
         public void CloseDocument(bool bSaveFiles)
         {
-            object bSavingDoc = bSaveFiles; ;
+            object bSavingDoc = bSaveFiles;
 
             oDoc.Close(ref bSavingDoc, ref oMissing, ref oMissing);
         }

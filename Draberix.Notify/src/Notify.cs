@@ -7,14 +7,14 @@ namespace Draberix.Notify
 {
     public class Notify
     {
-        private Form _NameForm;
+        private Form _ObjectForm;
         private int _SpeedyToShow;
         private int _SecondsToWait;
 
         public Form ObjectForm
         {
-            get { return _NameForm; }
-            set { _NameForm = value; }
+            get { return _ObjectForm; }
+            set { _ObjectForm = value; }
         }
 
         public int SpeedyToShow
@@ -34,14 +34,14 @@ namespace Draberix.Notify
 
         public Notify(Form aFormObject, int aSpeedyToShow)
         {
-            _NameForm = aFormObject;
+            _ObjectForm = aFormObject;
             _SpeedyToShow = aSpeedyToShow;
             _SecondsToWait = 0;
         }
 
         public Notify(Form aFormObject, int aSpeedyToShow, int aSecondsToWait)
         {
-            _NameForm = aFormObject;
+            _ObjectForm = aFormObject;
             _SpeedyToShow = aSpeedyToShow;
             _SecondsToWait = aSecondsToWait;
         }
@@ -65,21 +65,21 @@ namespace Draberix.Notify
                 Screen mScreen = Screen.PrimaryScreen;
                 // Starts 130 pixels below the screen bottom, fully off screen, 20 pixels in from
                 // the right edge.
-                System.Drawing.Point mPoint = new System.Drawing.Point(mScreen.Bounds.Width - (_NameForm.Width + 20), mScreen.Bounds.Height + (_NameForm.Height + 130));
+                System.Drawing.Point mPoint = new System.Drawing.Point(mScreen.Bounds.Width - (_ObjectForm.Width + 20), mScreen.Bounds.Height + (_ObjectForm.Height + 130));
 
-                _NameForm.Location = mPoint;
-                _NameForm.Show();
+                _ObjectForm.Location = mPoint;
+                _ObjectForm.Show();
 
-                int mTop = mScreen.Bounds.Height + (_NameForm.Height + 30), mBottom = mScreen.Bounds.Height - (_NameForm.Height + 30);
+                int mTop = mScreen.Bounds.Height + (_ObjectForm.Height + 30), mBottom = mScreen.Bounds.Height - (_ObjectForm.Height + 30);
 
                 // Moves upward by SpeedyToShow pixels per step, repainted and held a millisecond at
                 // each one; with a 200-pixel form on a 1080 screen, speed 10 goes from 1310 down to
                 // just above 850.
                 for (int i = mTop; i > mBottom; i -= _SpeedyToShow)
                 {
-                    mPoint = new System.Drawing.Point(mScreen.Bounds.Width - (_NameForm.Width + 20), i);
-                    _NameForm.Location = mPoint;
-                    _NameForm.Refresh();
+                    mPoint = new System.Drawing.Point(mScreen.Bounds.Width - (_ObjectForm.Width + 20), i);
+                    _ObjectForm.Location = mPoint;
+                    _ObjectForm.Refresh();
                     System.Threading.Thread.Sleep(1);
                 }
 
@@ -90,15 +90,15 @@ namespace Draberix.Notify
 
                     for (int i = mBottom; i < mTop; i += _SpeedyToShow)
                     {
-                        mPoint = new System.Drawing.Point(mScreen.Bounds.Width - (_NameForm.Width + 20), i);
-                        _NameForm.Location = mPoint;
-                        _NameForm.Refresh();
+                        mPoint = new System.Drawing.Point(mScreen.Bounds.Width - (_ObjectForm.Width + 20), i);
+                        _ObjectForm.Location = mPoint;
+                        _ObjectForm.Refresh();
                         System.Threading.Thread.Sleep(1);
                     }
 
                     // After Dispose this Notify cannot show the same form again.
-                    _NameForm.Close();
-                    _NameForm.Dispose();
+                    _ObjectForm.Close();
+                    _ObjectForm.Dispose();
                 }
             }
             catch (Exception er)

@@ -20,9 +20,7 @@ namespace MVSellerDesk
         {
             // Exactly 5, 4 or 3 arguments pick the matching DatabaseConnection overload; any other
             // count, including none, uses the parameterless one.
-            int TotalArgumentos = Args.Length;
-
-            switch (TotalArgumentos)
+            switch (Args.Length)
             {
                 case 5:
                     db = new DatabaseConnection(Args[0], Args[1], Args[2], Args[3], Args[4]);

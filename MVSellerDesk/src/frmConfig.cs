@@ -54,7 +54,6 @@ namespace MVSellerDesk
 
 					//Recria WebService
 					if (Gbl.WebService != null) Gbl.WebService.Dispose(); 
-					Gbl.WebService = null; 
 					// The new client uses the address just entered, even if the save below fails.
 					Gbl.WebService = new WsMvSeller.Service(); 
 					Gbl.WebService.Url = Gbl.Conf.EndWebService; 

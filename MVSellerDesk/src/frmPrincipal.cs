@@ -179,7 +179,7 @@ namespace MVSellerDesk
             }
         }
 
-        private bool VerificPedidos()
+        private bool VerificaPedidos()
         {
             int pedidos = Gbl.VerificaQtdePedidos();
             if (pedidos > 0)
@@ -305,7 +305,7 @@ namespace MVSellerDesk
             tmrPrincipal.Stop();
             prgPrincipal.Value = 25;
             // GravaPedidos runs only when the user agreed to download.
-            if (VerificPedidos())
+            if (VerificaPedidos())
             {
                 if (GravaPedidos())
                 {
@@ -323,7 +323,7 @@ namespace MVSellerDesk
             if (!Gbl.VerificarVrsWebService()) return;
             tmrPrincipal.Stop();
             prgPrincipal.Value = 25;
-            if (VerificPedidos())
+            if (VerificaPedidos())
             {
                 if (GravaPedidos())
                 {
@@ -365,7 +365,7 @@ namespace MVSellerDesk
             {
                 // The change check must use the previous timestamp, so it has to run before
                 // dtOldProc moves to now.
-                bool test = Gbl.HouveAlteracoes(Gbl.dtOldProc);
+                bool houveAlteracoes = Gbl.HouveAlteracoes(Gbl.dtOldProc);
                 Gbl.dtOldProc = DateTime.Now;
                 System.Windows.Forms.Application.DoEvents();
                 Thread.Sleep(20);
@@ -394,7 +394,7 @@ namespace MVSellerDesk
                     prgPrincipal.Value = 50;
 
                     prgPrincipal.Value = 75;
-                    if (test)
+                    if (houveAlteracoes)
                     {
                         // Data updates go out on a tick only when changes were seen since the last
                         // tick.
