@@ -156,6 +156,8 @@ namespace MVSellerDesk.Tests
         [Fact]
         public void RecebimentoSeparaOsArquivosComProblema()
         {
+            // Como numa instalação nova: a pasta Errors ainda não existe.
+            Directory.Delete(Local("Errors"), true);
             Gravar(Servidor("020126101501.xml"), NovoPedido(999));
             File.WriteAllText(Servidor("020126101502.xml"), "não é um pedido");
             // Um nome com barra invertida: com MONO_IOMAP só um processo de fora do Mono o cria (o Mono lê "\\" nos argumentos como "\").

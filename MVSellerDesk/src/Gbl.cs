@@ -194,11 +194,17 @@ namespace MVSellerDesk
                                         if (Ped != null)
                                         {
                                             // An order carrying another licence key is parked in
-                                            // Errors, and a matching key leaves it in Pedidos. Any
+                                            // Errors, and a matching key leaves it in Pedidos. The
+                                            // folder is created when missing (a new install), and any
                                             // file of the same name in Errors is deleted first
                                             // because File.Move throws when the target exists.
                                             if (Ped.Key != KV.Key)
                                             {
+                                                if (!Directory.Exists(Application.StartupPath + "\\Errors\\"))
+                                                {
+                                                    Directory.CreateDirectory(Application.StartupPath + "\\Errors\\");
+                                                }
+
                                                 if (File.Exists(Application.StartupPath + "\\Errors\\" + arquivo))
                                                 {
                                                     File.Delete(Application.StartupPath + "\\Errors\\" + arquivo);
